@@ -1,0 +1,33 @@
+using System;
+
+namespace NetStat.Helpers
+{
+    /// <summary>
+    /// All paths share the NeTester folder under the user's Documents, so reports, screenshots and
+    /// utilities stay together.
+    /// </summary>
+    class FilePathBuilder
+    {
+
+        public static string BuildReportsPath(string reportNum)
+        {
+            // reportNum is appended as given. Example: "42" gives Documents\NeTester\42.
+            return Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\NeTester\\" + reportNum;
+        }
+
+        public static string BuildScreenshotsPath(string reportNum)
+        {
+            return Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\NeTester\\Screenshots\\" + reportNum;
+        }
+
+        public static string BuildBundlePath()
+        {
+            return "";
+        }
+
+        public static string BuildUtilPath()
+        {
+            return Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\NeTester\\MonitorUtilities";
+        }
+    }
+}
