@@ -9,6 +9,15 @@ namespace NetStat.Helpers
     class FilePathBuilder
     {
 
+        /// <summary>
+        /// The NeTester folder itself, ending in a separator: the database, the log and the
+        /// library backup are kept here.
+        /// </summary>
+        public static string BuildAppPath()
+        {
+            return Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\NeTester\\";
+        }
+
         public static string BuildReportsPath(string reportNum)
         {
             // reportNum is appended as given. Example: "42" gives Documents\NeTester\42.

@@ -3,6 +3,7 @@ using NetStat.Views;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using System.Windows.Input;
 
 namespace NetStat.ViewModels
@@ -206,7 +207,7 @@ namespace NetStat.ViewModels
         /// EqualityComparer&lt;T&gt;.Default. For example, setting ActiveReport to "A" twice
         /// notifies only once. Strings compare by value, not by reference.
         /// </summary>
-        protected bool SetField<T>(ref T field, T value, string propertyName)
+        protected bool SetField<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
         {
             if (EqualityComparer<T>.Default.Equals(field, value)) return false;
             field = value;

@@ -61,6 +61,43 @@ namespace NetStat.ViewModels
         private List<string> _devicesToRemove;
 
         /// <summary>
+        /// Adds one device; the parameters are bound by name from a LibraryDevice. The library
+        /// import uses it too.
+        /// </summary>
+        public const string InsertDeviceSql = "INSERT INTO Devices (" +
+            "DeviceName, " +
+            "IPAddress, " +
+            "Username, " +
+            "Password, " +
+            "DeviceType, " +
+            "Manufacturer, " +
+            "ModelName, " +
+            "SerialNumber, " +
+            "NumberOfPorts, " +
+            "ParentIP, " +
+            "ParentPort, " +
+            "ReportNumber, " +
+            "Voltage, " +
+            "Power, " +
+            "PortA" +
+            ") VALUES(" +
+            "@DeviceName, " +
+            "@IPAddress, " +
+            "@Username, " +
+            "@Password, " +
+            "@DeviceType, " +
+            "@Manufacturer, " +
+            "@ModelName, " +
+            "@SerialNumber, " +
+            "@NumberOfPorts, " +
+            "@ParentIp, " +
+            "@ParentPort, " +
+            "@ReportNumber," +
+            "@Voltage, " +
+            "@Power, " +
+            "@PortA)";
+
+        /// <summary>
         /// Commands with a Can flag read it each time CanExecute is queried. The other commands are
         /// always enabled.
         /// </summary>
@@ -507,38 +544,7 @@ namespace NetStat.ViewModels
                     databaseUtils.CloseDbConnection();
                     foreach (DataRow device in rowsToAdd)
                     {
-                        sqlToExecute = "INSERT INTO Devices (" +
-                            "DeviceName, " +
-                            "IPAddress, " +
-                            "Username, " +
-                            "Password, " +
-                            "DeviceType, " +
-                            "Manufacturer, " +
-                            "ModelName, " +
-                            "SerialNumber, " +
-                            "NumberOfPorts, " +
-                            "ParentIP, " +
-                            "ParentPort, " +
-                            "ReportNumber, " +
-                            "Voltage, " +
-                            "Power, " +
-                            "PortA" +
-                            ") VALUES(" +
-                            "@DeviceName, " +
-                            "@IPAddress, " +
-                            "@Username, " +
-                            "@Password, " +
-                            "@DeviceType, " +
-                            "@Manufacturer, " +
-                            "@ModelName, " +
-                            "@SerialNumber, " +
-                            "@NumberOfPorts, " +
-                            "@ParentIp, " +
-                            "@ParentPort, " +
-                            "@ReportNumber," +
-                            "@Voltage, " +
-                            "@Power, " +
-                            "@PortA)";
+                        sqlToExecute = InsertDeviceSql;
 
                         // The grid has no ReportNumber column, so the active report is set on the
                         // model here. The password is encrypted before the address check, and a

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace NetStat
+{
+    public partial class App : Application
+    {
+    }
+}

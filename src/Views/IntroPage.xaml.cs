@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace NetStat.Views
+{
+    public partial class IntroPage : Page
+    {
+        public IntroPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
