@@ -2,6 +2,7 @@ using NetStat.Helpers;
 using NetStat.Views;
 using System;
 using System.Data;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
@@ -168,8 +169,7 @@ namespace NetStat.ViewModels
 							sqlstring = "INSERT INTO DeviceTypes(DeviceType, IsMain) VALUES (@type, @ismain)";
 							db.SetDbCommand(sqlstring);
 							db.CmdToExecute.Parameters.AddWithValue("@type", row.Field<string>("DeviceType"));
-							// Every row is saved with IsMain false, whatever the grid shows.
-							db.CmdToExecute.Parameters.AddWithValue("@ismain", false);
+							db.CmdToExecute.Parameters.AddWithValue("@ismain", Convert.ToBoolean(row["IsMain"]));
 							db.ExecuteCommand();
 						}
 						db.CloseDbConnection();
@@ -194,8 +194,8 @@ namespace NetStat.ViewModels
 			row["IsMain"] = false;
 
 			ConfigurationTable.Rows.Add(row);
-			// SelectedRow is set to the DataRow here, while RemoveRow expects a DataRowView.
-			SelectedRow = row;
+			// Selected as the grid's DataRowView, the form that RemoveRow reads.
+			SelectedRow = ConfigurationTable.DefaultView.Cast<DataRowView>().First(view => view.Row == row);
         }
 
 		#endregion

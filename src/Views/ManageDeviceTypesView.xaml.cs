@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 
 namespace NetStat.Views
@@ -7,6 +8,15 @@ namespace NetStat.Views
         public ManageDeviceTypesView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Click comes before the button's command, so the row being edited reaches the table
+        /// before Save reads it.
+        /// </summary>
+        private void SaveButton_Click(object sender, RoutedEventArgs e)
+        {
+            typesGrid.CommitEdit(DataGridEditingUnit.Row, true);
         }
     }
 }
