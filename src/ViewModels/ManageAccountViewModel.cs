@@ -21,6 +21,7 @@ namespace NetStat.ViewModels
 
 		//From Database
 		private string _username;
+		private string _storedUsername;
 	
 		//Navigation
 		private ICommand backButton;
@@ -72,7 +73,7 @@ namespace NetStat.ViewModels
 				{
 					if (dt.Rows.Count > 0)
 					{
-                        Username = dt.Rows[0].Field<string>("Username");
+                        Username = _storedUsername = dt.Rows[0].Field<string>("Username");
                     }	
 				}
 			}
@@ -104,6 +105,7 @@ namespace NetStat.ViewModels
 						db.ExecuteCommand();
 						db.CloseDbConnection();
 					}
+					_storedUsername = Username;
 
 					System.Windows.Forms.MessageBox.Show("Username Changed!");
 					return;
@@ -143,8 +145,7 @@ namespace NetStat.ViewModels
 			if (!regex.IsMatch(pwd_boxes["NewPassword"].Password))
 			{
 				IsNewPasswordError = true;
-				// The regex allows up to 25 characters even though this message says 20.
-				PasswordErrorMessage = "Password length must be between 6 and 20 characters";
+				PasswordErrorMessage = "Password length must be between 6 and 25 characters";
 				pwd_boxes["NewPassword"].Password = "";
 				pwd_boxes["ConfirmNewPassword"].Password = "";
 				return;
@@ -164,17 +165,10 @@ namespace NetStat.ViewModels
 			{
 				db.StartDbConnection();
 
-				// The username is written before the old password is checked, so it stays changed
-				// even when the password check fails below.
-				string sqlString = "UPDATE UserInfo SET Username = @username";
+				//check old password, under the name the account has until this change is saved
+				string sqlString = "SELECT * FROM UserInfo where Username = @username";
 				db.SetDbCommand(sqlString);
-				db.CmdToExecute.Parameters.AddWithValue("@username", Username);
-				db.ExecuteCommand();
-				//check old password
-
-				sqlString = "SELECT * FROM UserInfo where Username = @username";
-				db.SetDbCommand(sqlString);
-				db.CmdToExecute.Parameters.AddWithValue("@username", Username);
+				db.CmdToExecute.Parameters.AddWithValue("@username", _storedUsername);
 				using (var dt = db.GetDataTable())
 				{
 					// Any count other than one, including zero, stops here without touching the
@@ -214,6 +208,13 @@ namespace NetStat.ViewModels
 					db.CloseDbConnection();
 					return;
 				}
+
+				// Every check has passed, so the new username is written now.
+				sqlString = "UPDATE UserInfo SET Username = @username";
+				db.SetDbCommand(sqlString);
+				db.CmdToExecute.Parameters.AddWithValue("@username", Username);
+				db.ExecuteCommand();
+				_storedUsername = Username;
 
 				//update password to new password
 				sqlString = "UPDATE UserInfo SET Password=@newpassword WHERE Username=@username";
