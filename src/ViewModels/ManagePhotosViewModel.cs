@@ -39,8 +39,7 @@ namespace NetStat.ViewModels
         }
 
 		/// <summary>
-		/// The handler is attached to Data, not to the tabs collection, so Data must already be set
-		/// before Tabs is assigned.
+		/// Every change to the collection raises Tabs as changed so that bindings refresh.
 		/// </summary>
 		public ObservableCollection<TabControl> Tabs
 		{
@@ -52,7 +51,7 @@ namespace NetStat.ViewModels
 				if (value == null)
 					return;
 
-				toDisplay.CollectionChanged += (sender, args) => OnPropertyChanged("Tabs");
+				tabs.CollectionChanged += (sender, args) => OnPropertyChanged("Tabs");
 
 			}
 		}
@@ -129,8 +128,7 @@ namespace NetStat.ViewModels
 		#region Public Members
 
 		/// <summary>
-		/// Expects the active report as the first string property; Data must be created before Tabs
-		/// because the Tabs setter hooks Data.
+		/// Expects the active report as the first string property.
 		/// </summary>
 		public override void LoadViewModel(ChangePageEventArgs args)
         {
