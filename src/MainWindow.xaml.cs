@@ -76,6 +76,9 @@ namespace NetStat
                     dbUtils.ExecuteCommand();
                     dbUtils.SetDbCommand("DELETE FROM Screenshots WHERE ReportNumber='VI_DEF1234'");
                     dbUtils.ExecuteCommand();
+                    dbUtils.SetDbCommand("DELETE FROM BandwidthTests WHERE ReportNumber=@report");
+                    dbUtils.CmdToExecute.Parameters.AddWithValue("@report", "VI_DEF1234");
+                    dbUtils.ExecuteCommand();
                     // Marks every remaining ping test inactive so none appears as still running on
                     // the next start.
                     dbUtils.SetDbCommand("UPDATE PingTests SET IsActive=0");

@@ -30,7 +30,8 @@ namespace NetStat.ViewModels
             { typeof(DeviceLibraryView), typeof(DeviceLibraryViewModel) },
             { typeof(ManageDeviceTypesView), typeof(ManageDeviceTypesViewModel) },
             { typeof(ManageAccountView), typeof(ManageAccountViewModel) },
-            { typeof(ManagePhotosView), typeof(ManagePhotosViewModel) }
+            { typeof(ManagePhotosView), typeof(ManagePhotosViewModel) },
+            { typeof(PingGeneratorView), typeof(PingGeneratorViewModel) }
         };
 
         private readonly MainWindow _window;
