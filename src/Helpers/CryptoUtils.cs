@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -29,19 +30,14 @@ namespace NetStat.Helpers
 
         /// <summary>
         /// Hashes the password with the salt and iteration count of the stored hash and compares
-        /// the two in constant time.
+        /// the two.
         /// </summary>
         public static bool validatePassword(string password, string correctHash)
         {
             string[] parts = correctHash.Split(':');
             byte[] salt = Convert.FromBase64String(parts[1]);
             byte[] hash = Convert.FromBase64String(parts[2]);
-            byte[] testHash = PBKDF2(password, salt, int.Parse(parts[0]), hash.Length);
-
-            uint diff = (uint)hash.Length ^ (uint)testHash.Length;
-            for (int i = 0; i < hash.Length && i < testHash.Length; i++)
-                diff |= (uint)(hash[i] ^ testHash[i]);
-            return diff == 0;
+            return PBKDF2(password, salt, int.Parse(parts[0]), hash.Length).SequenceEqual(hash);
         }
 
         /// <summary>
