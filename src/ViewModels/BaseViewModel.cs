@@ -104,12 +104,12 @@ namespace NetStat.ViewModels
 
             //Discovery
             CanDiscovery = true;
-            Discovery = new RelayCommand(ChangePageToDiscovery, param => this.CanTestGenerator);
+            Discovery = new RelayCommand(ChangePageToDiscovery, param => this.CanDiscovery);
             DiscoveryIcon = "";
 
             //Reporting
             CanReporting = true;
-            Reporting = new RelayCommand(ChangePageToReporting, param => this.CanTestGenerator);
+            Reporting = new RelayCommand(ChangePageToReporting, param => this.CanReporting);
             ReportingIcon = "";
 
             // Device Library Definition
