@@ -479,6 +479,11 @@ namespace NetStat.ViewModels
 
                         databaseUtils.ExecuteCommand();
                     }
+                    // A queued name that is in the grid again was just deleted, so it is inserted
+                    // anew; the queue is emptied so a later save deletes nothing more.
+                    rowsToAdd.AddRange(rowsToUpdate.Where(dr => _devicesToRemove.Contains(dr.Field<string>("DeviceName"))));
+                    rowsToUpdate.RemoveAll(rowsToAdd.Contains);
+                    _devicesToRemove.Clear();
 
                     // Stored devices missing from the grid lose only their Devices row here.
                     foreach (string sta in devicesToRemove)
