@@ -161,24 +161,30 @@ namespace NetStat.ViewModels
 					using (DatabaseUtils db = new DatabaseUtils())
 					{
 						db.StartDbConnection();
-						string sqlstring = "DELETE FROM DeviceTypes";
-						db.SetDbCommand(sqlstring);
-						db.ExecuteCommand();
-						foreach (DataRow row in ConfigurationTable.Rows)
+						// One transaction: a failed insert rolls the delete back when it is disposed.
+						using (var transaction = db.DbConnection.BeginTransaction())
 						{
-							sqlstring = "INSERT INTO DeviceTypes(DeviceType, IsMain) VALUES (@type, @ismain)";
+							string sqlstring = "DELETE FROM DeviceTypes";
 							db.SetDbCommand(sqlstring);
-							db.CmdToExecute.Parameters.AddWithValue("@type", row.Field<string>("DeviceType"));
-							db.CmdToExecute.Parameters.AddWithValue("@ismain", Convert.ToBoolean(row["IsMain"]));
-							db.ExecuteCommand();
+							db.ExecuteCommandNoCatch();
+							foreach (DataRow row in ConfigurationTable.Rows)
+							{
+								sqlstring = "INSERT INTO DeviceTypes(DeviceType, IsMain) VALUES (@type, @ismain)";
+								db.SetDbCommand(sqlstring);
+								db.CmdToExecute.Parameters.AddWithValue("@type", row.Field<string>("DeviceType"));
+								db.CmdToExecute.Parameters.AddWithValue("@ismain", Convert.ToBoolean(row["IsMain"]));
+								db.ExecuteCommandNoCatch();
+							}
+							transaction.Commit();
 						}
 						db.CloseDbConnection();
 					}
 				}
 				catch (Exception e)
 				{
-					// A failure partway through is logged and the success message is skipped; rows
-					// already deleted are not restored.
+					// A failure partway through is shown and logged, the table keeps its old rows and
+					// the success message is skipped.
+					System.Windows.Forms.MessageBox.Show(e.Message, "DB Command Execution Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
 					ApplicationViewModel.LogEvent(e.Message);
 					return;
 				}
