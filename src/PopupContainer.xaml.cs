@@ -40,11 +40,11 @@ namespace NetStat
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            // A blank or whitespace-only port leaves the current page and URL unchanged; the text
-            // is not checked for being numeric before use.
-            if (!String.IsNullOrEmpty(portBox.Text) && !String.IsNullOrWhiteSpace(portBox.Text))
+            // A blank port, or one that is not a number from 0 to 65535, leaves the current page
+            // and URL unchanged.
+            if (!String.IsNullOrEmpty(portBox.Text) && !String.IsNullOrWhiteSpace(portBox.Text) && ushort.TryParse(portBox.Text, out ushort port))
             {
-                _url = "http://" + _test.IPAddress + ":" + portBox.Text;
+                _url = "http://" + _test.IPAddress + ":" + port;
                 browser.Navigate(_url);
             }
         }
