@@ -86,8 +86,8 @@ namespace NetStat.Helpers
 
             try
             {
-                // If any later statement throws, this file stays on disk, and the next call takes
-                // the early return above.
+                // If any later statement throws, the catch deletes this file, so the next call
+                // creates it again instead of taking the early return above.
                 SQLiteConnection.CreateFile(dbName);
 
                 using (SQLiteConnection dbConnection = new SQLiteConnection(nonDefaultConnString))
@@ -191,6 +191,8 @@ namespace NetStat.Helpers
             {
                 // Every failure from file creation onward ends here. The setting keeps the value
                 // written at the start of the method.
+                if (System.IO.File.Exists(dbName))
+                    System.IO.File.Delete(dbName);
                 MessageBox.Show("Error creating database.\n\nIf this is your first time launching, try running as Administrator.", "Error establishing database connection", MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
