@@ -226,11 +226,7 @@ namespace NetStat.Helpers
                 }
                 catch (Exception e)
                 {
-                    if (e is SQLiteException) {
-                        MessageBox.Show(e.Message, "Error establishing database connection", MessageBoxButton.OK, MessageBoxImage.Hand);
-                    } else {
-                        MessageBox.Show(e.Message, "Error establishing database connection", MessageBoxButton.OK, MessageBoxImage.Hand);
-                    }
+                    MessageBox.Show(e.Message, "Error establishing database connection", MessageBoxButton.OK, MessageBoxImage.Hand);
                 }
             }
         }
