@@ -486,13 +486,13 @@ namespace NetStat.ViewModels
                     _devicesToRemove.Clear();
 
                     // Stored devices missing from the grid lose only their Devices row here.
-                    foreach (string sta in devicesToRemove)
+                    foreach (string devName in devicesToRemove)
                     {
                         sqlToExecute = "DELETE FROM Devices WHERE DeviceName = @dev AND ReportNumber=@report";
 
                         databaseUtils.SetDbCommand(sqlToExecute);
 
-                        databaseUtils.CmdToExecute.Parameters.AddWithValue("@dev", sta);
+                        databaseUtils.CmdToExecute.Parameters.AddWithValue("@dev", devName);
                         databaseUtils.CmdToExecute.Parameters.AddWithValue("@report", ActiveReport);
 
                         databaseUtils.ExecuteCommand();
