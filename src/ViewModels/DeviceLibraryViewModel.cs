@@ -549,8 +549,6 @@ namespace NetStat.ViewModels
                     databaseUtils.CloseDbConnection();
                     foreach (DataRow device in rowsToAdd)
                     {
-                        sqlToExecute = InsertDeviceSql;
-
                         // The grid has no ReportNumber column, so the active report is set on the
                         // model here. The password is encrypted before the address check, and a
                         // device that fails the check is skipped.
@@ -564,7 +562,7 @@ namespace NetStat.ViewModels
                             continue;
                         }
 
-                        databaseUtils.SaveLibraryDevice(sqlToExecute, model);
+                        databaseUtils.SaveLibraryDevice(InsertDeviceSql, model);
                     }
                 }
             }
