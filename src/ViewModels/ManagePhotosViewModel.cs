@@ -233,7 +233,7 @@ namespace NetStat.ViewModels
 
         #endregion
 
-        #region Commands\
+        #region Commands
         public ICommand UpdateList { get; set; }
 		public ICommand Save { get; set; }
         public ICommand BackButton { get; set; }
